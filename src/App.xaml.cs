@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using Prism.Unity;
 using VELVONIA.Views;
 using VELVONIA.ViewModels;
-using VELVONIA.Services;
 using Microsoft.Practices.Unity;
 using VELVONIA.ServiceCalls;
 using VELVONIA.Events;
@@ -49,7 +48,7 @@ namespace VELVONIA
 
             // The web service address is set here from the installed package name. It must be set
             // before any service call reads strWebServiceUrl.
-            var ss = DependencyService.Get<Interfaces.GenericInterface>();
+            var ss = DependencyService.Get<GenericInterface>();
             string strPackageName = ss.GetPackageName();
 
             if (Device.RuntimePlatform == Device.Android)

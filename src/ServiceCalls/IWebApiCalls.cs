@@ -71,7 +71,7 @@ namespace VELVONIA.ServiceCalls
         /// <summary>
         /// Takes the same attachment parameters as SavePointRequestData, but for a contact request.
         /// </summary>
-        Task<string> SaveContactData(ContactRequest oCRequest, byte[] bImageData, byte[] bFileData, string strActualFileName, string strActualImageName, string strDateFormat);
+        Task<string> SaveContactData(ContactModel oCRequest, byte[] bImageData, byte[] bFileData, string strActualFileName, string strActualImageName, string strDateFormat);
 
         Task<string> SendResetLink(Member oMember);
 
