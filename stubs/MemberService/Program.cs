@@ -14,6 +14,7 @@ using Microsoft.Extensions.Logging;
 using MemberService;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using VELVONIA.Models;
 
 int port = args.Length > 0 && int.TryParse(args[0], out int p) ? p : 5080;
 var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"));
@@ -36,22 +37,22 @@ IResult Text(string value) => Results.Text(value, "text/plain", Encoding.UTF8);
 // Each call: its name, and what it does with the request body (a JObject, {} when empty).
 var calls = new Dictionary<string, Func<JObject, IResult>>(StringComparer.OrdinalIgnoreCase)
 {
-    ["Login"] = b => Json(store.Login(b.ToObject<MemberIn>())),
+    ["Login"] = b => Json(store.Login(b.ToObject<Member>())),
     ["GetActivities"] = b => Json(store.GetActivities()),
-    ["GetMyCPDScore"] = b => Json(store.GetMyCPDScore(b.ToObject<MemberIn>())),
-    ["SavePointRequest"] = b => Text(store.SavePointRequest(b.ToObject<PointsRequestIn>())),
-    ["GetMembersYearlyData"] = b => Json(store.GetMembersYearlyData(b.ToObject<MemberIn>())),
+    ["GetMyCPDScore"] = b => Json(store.GetMyCPDScore(b.ToObject<Member>())),
+    ["SavePointRequest"] = b => Text(store.SavePointRequest(b.ToObject<PointsRequest>(), b.ToObject<AttachmentsIn>())),
+    ["GetMembersYearlyData"] = b => Json(store.GetMembersYearlyData(b.ToObject<Member>())),
     ["GetMyCurrentYearData"] = b => Json(store.GetMyCurrentYearData(b.ToObject<ActivityListIn>())),
-    ["ResetPassword"] = b => Text(store.ResetPassword(b.ToObject<MemberIn>())),
-    ["Reset"] = b => Text(store.ResetPassword(b.ToObject<MemberIn>())),
-    ["EmailExist"] = b => Text(store.EmailExist(b.ToObject<MemberIn>())),
-    ["GetMyScore"] = b => Json(store.GetMyScore(b.ToObject<MemberIn>())),
-    ["SaveContactData"] = b => Text(store.SaveContactData(b.ToObject<ContactIn>())),
-    ["SendResetLink"] = b => Text(store.SendResetLink(b.ToObject<MemberIn>())),
+    ["ResetPassword"] = b => Text(store.ResetPassword(b.ToObject<Member>())),
+    ["Reset"] = b => Text(store.ResetPassword(b.ToObject<Member>())),
+    ["EmailExist"] = b => Text(store.EmailExist(b.ToObject<Member>())),
+    ["GetMyScore"] = b => Json(store.GetMyScore(b.ToObject<Member>())),
+    ["SaveContactData"] = b => Text(store.SaveContactData(b.ToObject<ContactModel>(), b.ToObject<AttachmentsIn>())),
+    ["SendResetLink"] = b => Text(store.SendResetLink(b.ToObject<Member>())),
     ["ErrorlogEntry"] = b => Json(store.ErrorlogEntry(b.ToObject<ErrorLogIn>())),
     ["CheckLatestVersion"] = b => Text(store.CheckLatestVersion()),
-    ["SaveAppDetails"] = b => Text(store.SaveAppDetails(b.ToObject<MemberIn>())),
-    ["Email_HelpRequired"] = b => Json(store.EmailHelpRequired(b.ToObject<ContactIn>())),
+    ["SaveAppDetails"] = b => Text(store.SaveAppDetails(b.ToObject<Member>())),
+    ["Email_HelpRequired"] = b => Json(store.EmailHelpRequired(b.ToObject<ContactModel>())),
 };
 
 app.MapMethods("/ecmidservice/api/{name}", new[] { "GET", "POST" }, async (string name, HttpRequest request) =>

@@ -1,12 +1,13 @@
 // Stand-in for the app's member web service (the product's own server, which can't be had here).
 // This file holds the in-memory state, loaded from seed.json at start, and the rules of each call.
-// Property names match the app's VELVONIA.Models classes, which the app sends and reads as JSON.
+// The calls take and answer the app's VELVONIA.Models classes, which the app sends and reads as JSON.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
+using VELVONIA.Models;
 
 namespace MemberService;
 
@@ -16,20 +17,11 @@ public sealed class BadRequestException(string message) : Exception(message);
 /// <summary>A member, claim or address the call names does not exist: answered 404.</summary>
 public sealed class NotFoundException(string message) : Exception(message);
 
-// ---- Wire shapes the app sends (same names as VELVONIA.Models) ----
+// ---- Wire shapes ----
+// The calls read and answer the app's own VELVONIA.Models classes (compiled in from src/Models);
+// only the parts with no twin there are declared here.
 
-public class MemberIn
-{
-    public int MembershipID { get; set; }
-    public string FirstName { get; set; }
-    public string LastName { get; set; }
-    public string EmailAddress { get; set; }
-    public string Password { get; set; }
-    public string AppDetails { get; set; }
-    public DateTime AccreditedDate { get; set; }
-    public DateTime CurrentAccreditedDate { get; set; }
-}
-
+/// <summary>GetMyCurrentYearData's request: the member and an optional 0-based, inclusive range of rows.</summary>
 public class ActivityListIn
 {
     public int MembershipID { get; set; }
@@ -37,7 +29,10 @@ public class ActivityListIn
     public int? EndIndex { get; set; }
 }
 
-/// <summary>Shared by SavePointRequest and SaveContactData: the attachments beside the model.</summary>
+/// <summary>
+/// The attachment fields that SavePointRequest and SaveContactData read from the same JSON body
+/// as their model (PointsRequest, ContactModel).
+/// </summary>
 public class AttachmentsIn
 {
     public byte[] ImageData { get; set; }
@@ -47,81 +42,11 @@ public class AttachmentsIn
     public string DateFormat { get; set; }
 }
 
-public class PointsRequestIn : AttachmentsIn
-{
-    public int PointsRequestID { get; set; }
-    public int MembershipID { get; set; }
-    public int IIMSEventID { get; set; }
-    public int ActivityID { get; set; }
-    public string ActivityName { get; set; }
-    public string StartDate { get; set; }
-    public string EndDate { get; set; }
-    public string Description { get; set; }
-    public int Status { get; set; }
-    public int EditedBy { get; set; }
-    public DateTime EditedOn { get; set; }
-    public string EventActivityName { get; set; }
-}
-
-public class ContactIn : AttachmentsIn
-{
-    public int MembershipID { get; set; }
-    public string Name { get; set; }
-    public string Subject { get; set; }
-    public string EmailAddress { get; set; }
-    public string Message { get; set; }
-    public byte[] AttachImage { get; set; }
-    public byte[] AttachDocument { get; set; }
-}
-
 public class ErrorLogIn
 {
     public string Message { get; set; }
     public string StackTrace { get; set; }
     public string UserId { get; set; }
-}
-
-// ---- Wire shapes the service answers ----
-
-public class Activity
-{
-    public int ActivityID { get; set; }
-    public string Description { get; set; }
-    public string Points { get; set; }
-    public string Comments { get; set; }
-}
-
-public class MyCPDScore
-{
-    public int PointsRequired { get; set; }
-    public string CongratulationsText { get; set; }
-    public string PointsRequiredText { get; set; }
-    public string PlanToGetLinkText { get; set; }
-}
-
-public class MyVELVONIAScore
-{
-    public int MyPoints { get; set; }
-}
-
-/// <summary>Mirrors VELVONIA.Models.YearlyData: all text except FormattedDateConversion.</summary>
-public class YearlyData
-{
-    public string PointsRequestID { get; set; }
-    public string MembershipID { get; set; }
-    public string StartDate { get; set; }
-    public string EndDate { get; set; }
-    public string Description { get; set; }
-    public string DeclineReason { get; set; }
-    public string Status { get; set; }
-    public string Year { get; set; }
-    public string ActivityDescription { get; set; }
-    public string Points { get; set; }
-    public string FormattedDate { get; set; }
-    public DateTime FormattedDateConversion { get; set; }
-    public string WeekDay { get; set; }
-    public string Month { get; set; }
-    public string Day { get; set; }
 }
 
 // ---- Stored state ----
@@ -240,23 +165,24 @@ public class Store
         string.IsNullOrWhiteSpace(value) ? throw new BadRequestException(name + " is required") : value.Trim();
 
     /// <summary>The member without the password, or MembershipID -1 when nothing matches.</summary>
-    public object Login(MemberIn request)
+    public object Login(Member request)
     {
         string email = Require(request.EmailAddress, "EmailAddress");
         string password = Require(request.Password, "Password");
         MemberRecord m = FindByEmail(email);
         if (m == null || m.Password != password) return new { MembershipID = -1 };
-        return new
+        return new Member
         {
-            m.MembershipID, m.FirstName, m.LastName, m.EmailAddress,
-            m.AccreditedDate, m.CurrentAccreditedDate
+            MembershipID = m.MembershipID, FirstName = m.FirstName, LastName = m.LastName, EmailAddress = m.EmailAddress,
+            AccreditedDate = m.AccreditedDate, CurrentAccreditedDate = m.CurrentAccreditedDate,
+            Password = null // never answered
         };
     }
 
-    public string EmailExist(MemberIn request) =>
+    public string EmailExist(Member request) =>
         FindByEmail(Require(request.EmailAddress, "EmailAddress")) == null ? "notfound" : "found";
 
-    public string ResetPassword(MemberIn request)
+    public string ResetPassword(Member request)
     {
         MemberRecord m = FindByEmail(Require(request.EmailAddress, "EmailAddress"))
             ?? throw new NotFoundException("Email address not found");
@@ -266,7 +192,7 @@ public class Store
         return "Your password has been updated successfully";
     }
 
-    public string SendResetLink(MemberIn request)
+    public string SendResetLink(Member request)
     {
         MemberRecord m = FindByEmail(Require(request.EmailAddress, "EmailAddress"))
             ?? throw new NotFoundException("Email address not found");
@@ -284,13 +210,13 @@ public class Store
     public int ApprovedPointsSince(int membershipId, DateTime from) =>
         Claims.Where(c => c.MembershipID == membershipId && c.Status == "2" && c.StartDate >= from.Date).Sum(PointsOf);
 
-    public MyVELVONIAScore GetMyScore(MemberIn request)
+    public MyVELVONIAScore GetMyScore(Member request)
     {
         MemberRecord m = RequireMember(request.MembershipID);
         return new MyVELVONIAScore { MyPoints = ApprovedPointsSince(m.MembershipID, request.AccreditedDate) };
     }
 
-    public MyCPDScore GetMyCPDScore(MemberIn request)
+    public MyCPDScore GetMyCPDScore(Member request)
     {
         MemberRecord m = RequireMember(request.MembershipID);
         DateTime from = m.CurrentAccreditedDate;
@@ -310,7 +236,7 @@ public class Store
 
     public List<Activity> GetActivities() => Activities;
 
-    public string SavePointRequest(PointsRequestIn request)
+    public string SavePointRequest(PointsRequest request, AttachmentsIn attachments)
     {
         if (request.MembershipID <= 0) throw new BadRequestException("MembershipID is required");
         if (request.ActivityID <= 0) throw new BadRequestException("ActivityID is required");
@@ -331,10 +257,10 @@ public class Store
             Description = request.Description ?? "",
             StartDate = start,
             EndDate = end,
-            ImageName = request.ImageData == null ? null : request.ActualImageName ?? "image",
-            ImageSize = request.ImageData?.Length ?? 0,
-            FileName = request.FileData == null ? null : request.ActualFileName ?? "document",
-            FileSize = request.FileData?.Length ?? 0,
+            ImageName = attachments.ImageData == null ? null : attachments.ActualImageName ?? "image",
+            ImageSize = attachments.ImageData?.Length ?? 0,
+            FileName = attachments.FileData == null ? null : attachments.ActualFileName ?? "document",
+            FileSize = attachments.FileData?.Length ?? 0,
             SubmittedAt = DateTime.Now
         };
         Claims.Add(claim);
@@ -352,7 +278,7 @@ public class Store
     }
 
     /// <summary>All the member's claims, newest first (start date, then id).</summary>
-    public List<YearlyData> GetMembersYearlyData(MemberIn request) =>
+    public List<YearlyData> GetMembersYearlyData(Member request) =>
         Rows(RequireMember(request.MembershipID), DateTime.MinValue);
 
     /// <summary>The claims since the current accreditation date; StartIndex..EndIndex (0-based, inclusive) when given.</summary>
@@ -395,7 +321,7 @@ public class Store
 
     // ---- Contact, app details, error log ----
 
-    public bool EmailHelpRequired(ContactIn request)
+    public bool EmailHelpRequired(ContactModel request)
     {
         string name = Require(request.Name, "Name");
         string email = Require(request.EmailAddress, "EmailAddress");
@@ -409,22 +335,22 @@ public class Store
         return true;
     }
 
-    public string SaveContactData(ContactIn request)
+    public string SaveContactData(ContactModel request, AttachmentsIn attachments)
     {
         string name = Require(request.Name, "Name");
         string email = Require(request.EmailAddress, "EmailAddress");
         string subject = Require(request.Subject, "Subject");
         string message = Require(request.Message, "Message");
-        byte[] image = request.ImageData ?? request.AttachImage;
-        byte[] file = request.FileData ?? request.AttachDocument;
-        string attachments = Attachments(image == null ? null : request.ActualImageName ?? "image", image?.Length ?? 0,
-            file == null ? null : request.ActualFileName ?? "document", file?.Length ?? 0);
-        Contacts.Add(new ContactRecord(DateTime.Now, "SaveContactData", request.MembershipID, name, email, subject, message, attachments));
-        Console.WriteLine($"  stored contact request {Contacts.Count} from {email}: \"{subject}\", {attachments}");
+        byte[] image = attachments.ImageData ?? request.AttachImage;
+        byte[] file = attachments.FileData ?? request.AttachDocument;
+        string attached = Attachments(image == null ? null : attachments.ActualImageName ?? "image", image?.Length ?? 0,
+            file == null ? null : attachments.ActualFileName ?? "document", file?.Length ?? 0);
+        Contacts.Add(new ContactRecord(DateTime.Now, "SaveContactData", request.MembershipID, name, email, subject, message, attached));
+        Console.WriteLine($"  stored contact request {Contacts.Count} from {email}: \"{subject}\", {attached}");
         return "Your request has been saved";
     }
 
-    public string SaveAppDetails(MemberIn request)
+    public string SaveAppDetails(Member request)
     {
         MemberRecord m = RequireMember(request.MembershipID);
         m.AppDetails = Require(request.AppDetails, "AppDetails");
