@@ -65,7 +65,7 @@ public class ClaimTests : AppTest
         WaitForToast(Saved);
         WaitFor("MyActivity");
         WaitFor(() => Rows<YearlyData>().Any(r => r.Description == "Harbour safety conference" && r.Status == "1"
-            && r.StartDate == DateTime.Today.AddDays(-3).ToString("M/d/yyyy")), "the claim on My Activity");
+            && r.StartDate == DateTime.Today.AddDays(-3).ToString("M/d/yyyy", System.Globalization.CultureInfo.InvariantCulture)), "the claim on My Activity");
     }
 
     [Fact]
