@@ -6,7 +6,7 @@
 //   row N          taps the N-th row of the list                 back         hardware back
 //   date NAME M/d/yyyy  picks a date in the named date picker    reply TEXT   answers the next alert
 //   file PATH      the file the user will choose next            go PAGE      navigates to a page
-//   notification   taps the latest notification                  show         prints the labels
+//   notification   taps the latest notification                  show         prints the labels and list rows
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -52,7 +52,7 @@ while (!Phone.Ended && !input.IsCompleted)
             case "file": Phone.FileChoices.Enqueue(rest); break;
             case "go": app.Container.Resolve<INavigationService>().NavigateAsync(rest); break;
             case "notification": head.TapNotification(); break;
-            case "show": Console.WriteLine(string.Join(" | ", Phone.Texts)); break;
+            case "show": Console.WriteLine(string.Join(" | ", Phone.Texts)); foreach (var row in Phone.Rows) Console.WriteLine(row); break;
             default: Console.WriteLine("? " + command); break;
         }
     }

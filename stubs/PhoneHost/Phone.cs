@@ -149,7 +149,18 @@ namespace PhoneHost
         }
 
         /// <summary>The texts of the labels on screen.</summary>
-        public static IEnumerable<string> Texts => Find<Label>().Select(l => l.Text ?? l.FormattedText?.ToString()).Where(t => t != null);
+        public static IEnumerable<string> Texts => TextsIn(CurrentPage);
+
+        static IEnumerable<string> TextsIn(Element element) =>
+            Visible(element).OfType<Label>().Select(l => l.Text ?? l.FormattedText?.ToString()).Where(t => t != null);
+
+        /// <summary>The rows of the lists on screen, one line a row: "row N: " then the texts of the labels
+        /// of the cell that the list's own item template made for that item, joined by " | ".</summary>
+        public static IEnumerable<string> Rows =>
+            from list in Find<ListView>()
+            let cells = list.TemplatedItems
+            from index in Enumerable.Range(0, cells.Count)
+            select $"row {index}: " + string.Join(" | ", TextsIn((cells[index] as ViewCell)?.View));
 
         /// <summary>Taps the label with this text, or the image with this file, where the user would
         /// touch it: the nearest enclosing view with a tap recogniser.</summary>
