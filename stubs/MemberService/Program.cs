@@ -32,7 +32,7 @@ app.Use(async (context, next) =>
 });
 
 IResult Json(object value) => Results.Text(JsonConvert.SerializeObject(value), "application/json", Encoding.UTF8);
-IResult Text(string value) => Results.Text(value, "text/plain", Encoding.UTF8);
+IResult Text(string value, int status = 200) => Results.Text(value, "text/plain", Encoding.UTF8, status);
 
 // Each call: its name, and what it does with the request body (a JObject, {} when empty).
 var calls = new Dictionary<string, Func<JObject, IResult>>(StringComparer.OrdinalIgnoreCase)
@@ -57,7 +57,7 @@ var calls = new Dictionary<string, Func<JObject, IResult>>(StringComparer.Ordina
 
 app.MapMethods("/ecmidservice/api/{name}", new[] { "GET", "POST" }, async (string name, HttpRequest request) =>
 {
-    if (!calls.TryGetValue(name, out var call)) return Results.Text("unknown call " + name, "text/plain", Encoding.UTF8, 404);
+    if (!calls.TryGetValue(name, out var call)) return Text("unknown call " + name, 404);
     string text;
     using (var reader = new StreamReader(request.Body, Encoding.UTF8))
         text = await reader.ReadToEndAsync();
@@ -67,11 +67,9 @@ app.MapMethods("/ecmidservice/api/{name}", new[] { "GET", "POST" }, async (strin
             : JToken.Parse(text) as JObject ?? throw new BadRequestException("the body must be a JSON object");
         lock (store) return call(body);
     }
-    catch (JsonException e) { return Results.Text("bad JSON: " + e.Message, "text/plain", Encoding.UTF8, 400); }
-    catch (FormatException e) { return Results.Text("bad JSON: " + e.Message, "text/plain", Encoding.UTF8, 400); }
-    catch (ArgumentException e) { return Results.Text("bad JSON: " + e.Message, "text/plain", Encoding.UTF8, 400); }
-    catch (BadRequestException e) { return Results.Text(e.Message, "text/plain", Encoding.UTF8, 400); }
-    catch (NotFoundException e) { return Results.Text(e.Message, "text/plain", Encoding.UTF8, 404); }
+    catch (Exception e) when (e is JsonException or FormatException or ArgumentException) { return Text("bad JSON: " + e.Message, 400); }
+    catch (BadRequestException e) { return Text(e.Message, 400); }
+    catch (NotFoundException e) { return Text(e.Message, 404); }
 });
 
 Console.WriteLine($"MemberService (stand-in for the member web service) on http://127.0.0.1:{port}/ecmidservice/api/ " +

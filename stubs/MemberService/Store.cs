@@ -93,7 +93,6 @@ public class ClaimRecord
     [JsonIgnore] public int ImageSize { get; set; }
     [JsonIgnore] public string FileName { get; set; }
     [JsonIgnore] public int FileSize { get; set; }
-    [JsonIgnore] public DateTime SubmittedAt { get; set; }
 }
 
 public class VersionInfo
@@ -107,8 +106,6 @@ public class VersionInfo
 public record Mail(DateTime At, string To, string Subject, string Body, string Attachments);
 
 public record ContactRecord(DateTime At, string Kind, int MembershipID, string Name, string EmailAddress, string Subject, string Message, string Attachments);
-
-public record AppDetailsRecord(DateTime At, int MembershipID, string AppDetails);
 
 public record ErrorLogRecord(DateTime At, string UserId, string Message, string StackTrace);
 
@@ -126,7 +123,6 @@ public class Store
     public List<ClaimRecord> Claims { get; set; } = new();
     [JsonIgnore] public List<Mail> Mails { get; } = new();
     [JsonIgnore] public List<ContactRecord> Contacts { get; } = new();
-    [JsonIgnore] public List<AppDetailsRecord> AppDetails { get; } = new();
     [JsonIgnore] public List<ErrorLogRecord> ErrorLog { get; } = new();
 
     /// <summary>Reads the seed and turns its day offsets into dates counted back from today.</summary>
@@ -141,7 +137,6 @@ public class Store
         {
             c.StartDate = today.AddDays(-c.StartDaysAgo);
             c.EndDate = today.AddDays(-c.EndDaysAgo);
-            c.SubmittedAt = c.EndDate;
             c.Points ??= store.Activities.FirstOrDefault(a => a.ActivityID == c.ActivityID)?.Points;
         }
         return store;
@@ -260,8 +255,7 @@ public class Store
             ImageName = attachments.ImageData == null ? null : attachments.ActualImageName ?? "image",
             ImageSize = attachments.ImageData?.Length ?? 0,
             FileName = attachments.FileData == null ? null : attachments.ActualFileName ?? "document",
-            FileSize = attachments.FileData?.Length ?? 0,
-            SubmittedAt = DateTime.Now
+            FileSize = attachments.FileData?.Length ?? 0
         };
         Claims.Add(claim);
         Console.WriteLine($"  stored claim {claim.PointsRequestID} for member {m.MembershipID}: activity {activity.ActivityID}, " +
@@ -354,7 +348,6 @@ public class Store
     {
         MemberRecord m = RequireMember(request.MembershipID);
         m.AppDetails = Require(request.AppDetails, "AppDetails");
-        AppDetails.Add(new AppDetailsRecord(DateTime.Now, m.MembershipID, m.AppDetails));
         Console.WriteLine($"  stored app details for member {m.MembershipID}: {m.AppDetails}");
         return "OK";
     }
