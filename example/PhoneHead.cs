@@ -66,9 +66,9 @@ public class PhoneHead : GenericInterface, GenericImageInterface, IPlatformIniti
     /// this returns.</summary>
     public Task<ImportedFile> ImportFile(string descp)
     {
-        if (Phone.FileChoices.Count == 0)
+        var path = Phone.ChooseFile();
+        if (path == null)
             return Task.FromResult<ImportedFile>(null);
-        var path = Phone.FileChoices.Dequeue();
         var file = new ImportedFile(Path.GetFileName(path), File.ReadAllBytes(path), path);
         Device.BeginInvokeOnMainThread(() => GetFileOnDownload?.Invoke(this, file));
         return Task.FromResult(file);
@@ -77,9 +77,9 @@ public class PhoneHead : GenericInterface, GenericImageInterface, IPlatformIniti
     /// <summary>Takes the document the user chose and hands it to the app, as the Android head does.</summary>
     public void loadpdf()
     {
-        if (Phone.FileChoices.Count == 0)
+        var path = Phone.ChooseFile();
+        if (path == null)
             return;
-        var path = Phone.FileChoices.Dequeue();
         Events().GetEvent<CallMainPageEvent>().Publish(new CheckFileParamerts { name = Path.GetFileName(path), Result = File.ReadAllBytes(path), filePath = path });
     }
 

@@ -22,6 +22,9 @@ namespace PhoneHost
         /// <summary>The files the user will choose next (gallery photo or document); none queued means cancel.</summary>
         public static readonly Queue<string> FileChoices = new Queue<string>();
 
+        /// <summary>The file the user chooses now, or null when none is queued (the user cancelled).</summary>
+        public static string ChooseFile() => FileChoices.Count > 0 ? FileChoices.Dequeue() : null;
+
         /// <summary>What the phone showed, one line each: "Page: Login", "Toast: ...", "Alert: ...", "Link: ...".</summary>
         public static readonly List<string> Log = new List<string>();
 

@@ -74,8 +74,7 @@ namespace Plugin.Media
 
         public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null)
         {
-            var choices = PhoneHost.Phone.FileChoices;
-            var path = choices.Count > 0 ? choices.Dequeue() : null;
+            var path = PhoneHost.Phone.ChooseFile();
             return Task.FromResult(path == null ? null : new MediaFile(path));
         }
     }
