@@ -12,6 +12,7 @@ public class SignInTests : AppTest
         SignIn(Alice, AlicePassword);
         Assert.Equal("4101", Settings.GetValuewithKey("MembershipID"));
         Assert.Equal("Alice Marlow", Settings.GetValuewithKey("UserName"));
+        Assert.Equal("", Settings.GetValuewithKey("Password"));
         Assert.Single(App.MainPage.Navigation.NavigationStack);
         Assert.Empty(Phone.Recorded("Alert"));
     }
@@ -32,6 +33,10 @@ public class SignInTests : AppTest
         Phone.Type(1, AlicePassword);
         Press("LOGIN");
         WaitForToast("Check your Network Connection");
+        Plugin.Connectivity.CrossConnectivity.Current.Offline = false;
+        Settings.strWebServiceUrl = "http://api-staging.example/elsewhere/"; // no version, no member
+        Press("LOGIN");
+        WaitForToast("Invalid User");
         Assert.Equal("Login", Page);
     }
 

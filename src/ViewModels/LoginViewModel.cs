@@ -152,7 +152,7 @@ namespace VELVONIA.ViewModels
                         {
                             var sVersion = CrossVersion.Current.Version;
 
-                                if (strSplit[0].CompareTo(sVersion)>0)
+                                if (System.Version.TryParse(strSplit[0], out System.Version oLatestVersion) && oLatestVersion > System.Version.Parse(sVersion))
                             {
                                 var message ="Update available. Do you want to update the app?";
 
@@ -194,6 +194,10 @@ namespace VELVONIA.ViewModels
                             }
 
                         }
+                        else
+                        {
+                            LoginApp();
+                        }
                         }
                         else
                         {
@@ -216,6 +220,8 @@ namespace VELVONIA.ViewModels
             }
             catch (Exception)
             {
+                LoginBtnEnabled = true;
+                _genericInterface.ShowToast("Check your Network Connection");
             }
         }
 
@@ -232,7 +238,7 @@ namespace VELVONIA.ViewModels
                     Settings.SetValuewithKey("UserName" ,ToUpperFirstLetter(oMember.FirstName) +" "+ToUpperFirstLetter(oMember.LastName));
                     Settings.SetValuewithKey("MembershipID" ,oMember.MembershipID.ToString());
                     Settings.SetValuewithKey("EmailAddress" ,oMember.EmailAddress.ToString());
-                    Settings.SetValuewithKey("Password", Password);
+                    Settings.SetValuewithKey("Password", null);
                     Settings.SetValuewithKey("AccreditedDate", oMember.AccreditedDate.ToString());
 
                     var sAccreditedDate = oMember.CurrentAccreditedDate.Day.ToString()+" "+DateTimeFormatInfo.CurrentInfo.GetMonthName(oMember.CurrentAccreditedDate.Month) +" "+oMember.CurrentAccreditedDate.Year.ToString();
