@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using PhoneHost;
 using VELVONIA.Helpers;
 using VELVONIA.ViewModels;
@@ -29,6 +31,21 @@ public class DashboardTests : AppTest
         WaitFor("Login");
         Assert.Equal("", Settings.GetValuewithKey("MembershipID"));
         Assert.Null(Settings.MyActivityListData);
+    }
+
+    [Fact]
+    public void DashboardStopsItsBusyIndicatorWhenNoScoreComes()
+    {
+        SignIn(Alice, AlicePassword);
+        WaitFor(() => Settings.myCPDScoreData != null, "the CPD score cached");
+        var dashboard = ViewModel<DashboardViewModel>();
+        var busy = new List<bool>();
+        dashboard.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(dashboard.IsBusy)) busy.Add(dashboard.IsBusy); };
+        Settings.SetValuewithKey("myCPDScoreData", null);
+        Settings.strWebServiceUrl = "http://api-staging.example/elsewhere/"; // no version, no score
+        Plugin.Connectivity.CrossConnectivity.Current.Offline = true;
+        Plugin.Connectivity.CrossConnectivity.Current.Offline = false;
+        WaitFor(() => busy.SequenceEqual(new[] { true, false }), "the busy indicator on, then off");
     }
 
     [Theory]

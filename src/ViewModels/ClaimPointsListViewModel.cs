@@ -40,8 +40,8 @@ namespace VELVONIA.ViewModels
             }
         }
         /// <summary>
-        /// The assigned value is ignored: busy is true only while no cached list exists, so a
-        /// refresh over a cached list shows no busy state.
+        /// The assigned value counts only while no cached list exists, so a refresh over a cached
+        /// list shows no busy state.
         /// </summary>
         public bool IsBusy
         {
@@ -52,7 +52,7 @@ namespace VELVONIA.ViewModels
             set
             {
                 if (Settings.ClaimPointsListData == null)
-                    SetProperty(ref _IsBusy, true);
+                    SetProperty(ref _IsBusy, value);
                 else
                     SetProperty(ref _IsBusy, false);
             }
@@ -122,7 +122,6 @@ namespace VELVONIA.ViewModels
                         Settings.ClaimPointsListData = arrClaimPointsList;
                         UpdateClaimPointsList();
                     }
-                    // With no cache and a null result, busy stays true here.
                     IsBusy = false;
                 }
                 else

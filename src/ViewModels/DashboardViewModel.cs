@@ -35,7 +35,7 @@ namespace VELVONIA.ViewModels
             {
                 if (Settings.myCPDScoreData == null)
                 {
-                    SetProperty(ref _IsBusy, true);
+                    SetProperty(ref _IsBusy, value);
                 }
                 else
                 {
@@ -176,7 +176,7 @@ namespace VELVONIA.ViewModels
                     if (strSplit[0]!="")
                     {
                         string strAppVer = CrossVersion.Current.Version;
-                        if (strSplit[0].CompareTo(strAppVer.ToString()) > 0)
+                        if (System.Version.TryParse(strSplit[0], out System.Version oLatestVersion) && oLatestVersion > System.Version.Parse(strAppVer))
                         {
                             string strAlert = "Update available. Do you want to update the app?";
                             if (await _pageDialogService.DisplayAlertAsync("", strAlert, "Show", "Ignore"))
@@ -204,6 +204,10 @@ namespace VELVONIA.ViewModels
                         {
                             LoadDashboard();
                         }
+                    }
+                    else
+                    {
+                        LoadDashboard();
                     }
                 }
                 else

@@ -34,7 +34,7 @@ namespace VELVONIA.ViewModels
                 
                 if (Settings.PointsListData == null)
                 {
-                    SetProperty(ref _IsBusy, true);
+                    SetProperty(ref _IsBusy, value);
                 }
                 else
                 {
