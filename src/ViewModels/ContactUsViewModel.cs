@@ -237,6 +237,9 @@ namespace VELVONIA.ViewModels
             catch (Exception ex)
             {
                 bItem_Tapped = false;
+                IsbtnEnabled = true;
+                IsBusy = false;
+                _genericInterface.ShowToast("Internal Server Error");
             }
         }
 

@@ -163,7 +163,10 @@ namespace VELVONIA.ViewModels
             }
             catch (Exception ex)
             {
-
+                bItem_Tapped = false;
+                IsBusy = false;
+                IsResetPwdBtnEnabled = true;
+                _genericInterface.ShowToast("Internal Server Error");
             }
         }
 
