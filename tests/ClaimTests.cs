@@ -118,7 +118,7 @@ public class ClaimTests : AppTest
     }
 
     [Fact]
-    public void AttachmentsKeepAPdfAndRefuseWordAndLargeFiles()
+    public void AttachmentsKeepAPdfRefuseWordAndLargeFilesAndAPhotoReplacesThePdf()
     {
         OpenClaim(Alice, AlicePassword, 0);
         Attach("Attach Document", TempFile("minutes.doc", new byte[100]));
@@ -129,5 +129,10 @@ public class ClaimTests : AppTest
         Attach("Attach Document", pdf);
         WaitForText(Path.GetFileName(pdf));
         Assert.Equal(2048, ViewModel<ClaimYourPointsViewModel>().bFileArray.Length);
+        using (var bitmap = new SKBitmap(40, 30))
+        using (var jpeg = bitmap.Encode(SKEncodedImageFormat.Jpeg, 90))
+            Attach("Attach Pic From Gallery", TempFile("photo.jpg", jpeg.ToArray()));
+        WaitFor(() => ViewModel<ClaimYourPointsViewModel>().byteImgArray != null, "the photo attached");
+        Assert.Null(ViewModel<ClaimYourPointsViewModel>().bFileArray);
     }
 }

@@ -303,22 +303,28 @@ namespace VELVONIA.ViewModels
         }
         public void ActionSheetCamera()
         {
-            // The previous image bytes and file are dropped before capturing, so a cancelled
-            // capture leaves no image to send.
+            // The previous image bytes, file and document are dropped before capturing, so a
+            // cancelled capture leaves nothing to send and a photo replaces an earlier document.
             byteImgArray = null;
             file = null;
+            bFileArray = null;
+            strActualFileName = "";
             CaptureCameraImage();
         }
         public void ActionSheetGallery()
         {
             byteImgArray = null;
             file = null;
+            bFileArray = null;
+            strActualFileName = "";
             GetGalleryImage();
         }
         public async void ActionSheetDocument()
         {
             byteImgArray = null;
             file = null;
+            bFileArray = null;
+            strActualFileName = "";
             RefreshImage();
             // Android picks the PDF through loadpdf. Elsewhere the file arrives through the
             // GetFileOnDownload event, which is subscribed after ImportFile returns.
@@ -331,6 +337,7 @@ namespace VELVONIA.ViewModels
                 IsBusy = true;
                 await DependencyService.Get<GenericInterface>().ImportFile(strdescprition);
                 IsBusy = false;
+                DependencyService.Get<GenericInterface>().GetFileOnDownload -= ObjDepService_GetFileOnDownload;
                 DependencyService.Get<GenericInterface>().GetFileOnDownload += ObjDepService_GetFileOnDownload;
             }
 
@@ -399,26 +406,25 @@ namespace VELVONIA.ViewModels
                 MemoryStream memoryImage = GetMemoryStreamImage(file);
                 if (Device.RuntimePlatform == Device.Android)
                 {
-                    // On Android the resized bytes are shown and sent, but DisplayImage gets the
-                    // original bytes. So the 5 MB limit there applies to the unresized photo.
+                    // On Android the resized bytes are shown, sent and passed to DisplayImage, so
+                    // the 5 MB limit there applies after resizing.
                     if (DependencyService.Get<GenericInterface>().CheckForLargeImage(memoryImage.ToArray()))
                         byteImgArray = DependencyService.Get<GenericInterface>().ResizeImage(memoryImage.ToArray());
                     else
                         byteImgArray = memoryImage.ToArray();
                     ImageSource src = null;
                     src = ImageSource.FromStream(() => new MemoryStream(byteImgArray));
-                    DisplayImage(src, file, memoryImage.ToArray());
+                    DisplayImage(src, file, byteImgArray);
                     return;
                 }
                 byte[] imageArray;
-                Stream streamRecieved = file.GetStream();
+                using (Stream streamRecieved = file.GetStream())
                 using (MemoryStream ms = new MemoryStream())
                 {
                     streamRecieved.CopyTo(ms);
                     imageArray = ms.ToArray();
                 }
-                // On other platforms the resized bytes are passed to DisplayImage, so the 5 MB
-                // limit applies after resizing.
+                // On other platforms too the resized bytes are passed to DisplayImage.
                 if (DependencyService.Get<GenericInterface>().CheckForLargeImage(memoryImage.ToArray()))
                     byteImgArray = await DependencyService.Get<GenericImageInterface>().ResizeImage(memoryImage.ToArray());
                 else
@@ -471,7 +477,7 @@ namespace VELVONIA.ViewModels
                     return;
                 }
                 byte[] imageArray;
-                Stream streamRecieved = file.GetStream();
+                using (Stream streamRecieved = file.GetStream())
                 using (MemoryStream ms = new MemoryStream())
                 {
                     streamRecieved.CopyTo(ms);
@@ -504,8 +510,9 @@ namespace VELVONIA.ViewModels
             if (objFile != null)
             {
                 using (memoryImage = new MemoryStream())
+                using (Stream streamMedia = objFile.GetStream())
                 {
-                    objFile.GetStream().CopyTo(memoryImage);
+                    streamMedia.CopyTo(memoryImage);
                 }
             }
             return memoryImage;
@@ -680,8 +687,7 @@ namespace VELVONIA.ViewModels
         }
 
         /// <summary>
-        /// Clears the form after an accepted request and disposes the media file. The file field
-        /// itself keeps its reference.
+        /// Clears the form after an accepted request and disposes and drops the media file.
         /// </summary>
         public async void SavedSucessfully()
         {
@@ -689,6 +695,7 @@ namespace VELVONIA.ViewModels
             if (file != null)
             {
                 file.Dispose();
+                file = null;
             }
 
         }
@@ -865,18 +872,17 @@ namespace VELVONIA.ViewModels
                 {
                     if (await _webapicalls.CheckForGoodConnectivity())
                     {
-                        // The save is started but not awaited yet, so it runs while the yearly
-                        // list is fetched. The success toast is shown before the save result is
-                        // known.
+                        // The save is awaited before the yearly list is fetched, so the list holds
+                        // the new request, and the success toast waits for the save result.
                         Task<string> result1 = _webapicalls.SavePointRequestData(PointModel, bImageArray, bFileArray, strActualFileName, strActualImageName, sysFormat);
-                        Settings.MyActivityListData = await _webapicalls.GetMembersYearlyData(new Member() { MembershipID = Convert.ToInt32(Settings.GetValuewithKey("MembershipID")) });
-                        _genericInterface.ShowToast("Success! \n Your request is submitted for approval.\n A notification email has been sent.");
                         // The reply is expected as "OK,id,name". Anything whose first field is not
                         // "OK" counts as a failure. A short "OK" reply would throw and be caught
                         // below, which re-enables Send.
                         string[] strMessage = (await result1).Split(',');
+                        Settings.MyActivityListData = await _webapicalls.GetMembersYearlyData(new Member() { MembershipID = Convert.ToInt32(Settings.GetValuewithKey("MembershipID")) });
                         if (strMessage[0] == "OK")
                         {
+                            _genericInterface.ShowToast("Success! \n Your request is submitted for approval.\n A notification email has been sent.");
                             PointModel.PointsRequestID = Convert.ToInt32(strMessage[1]);
                             PointModel.EventActivityName = strMessage[2];
                             SavedSucessfully();
