@@ -145,14 +145,10 @@ namespace VELVONIA
         {
             try
             {
-                // This navigates by the type name of the page under the top one, so page class
-                // names must match their registered navigation keys.
+                // With a page under the top one, this goes back to it.
                 if ((MainPage.Navigation.NavigationStack).Count >= 2)
                 {
-                    var t = (MainPage.Navigation.NavigationStack)[(MainPage.Navigation.NavigationStack).Count - 2];
-                    string PreviousPageName = t.GetType().Name;
-
-                    await NavigationService.NavigateAsync(PreviousPageName);
+                    await NavigationService.GoBackAsync();
                 }
                 else if ((MainPage.Navigation.NavigationStack).LastOrDefault().GetType().Name == "Home" ||
                     (MainPage.Navigation.NavigationStack).LastOrDefault().GetType().Name == "ClaimPointsList")

@@ -145,7 +145,7 @@ namespace VELVONIA.ViewModels
                             Score = Convert.ToInt32(Settings.GetValuewithKey("MyVelvoniaScore"));
                             FormattedStartDateOfYear = Settings.GetValuewithKey("CurrentAccreditedDate");
 
-                            if (Score > 10)
+                            if (Score >= 10)
                             {
                                 {
                                     PointsRequired = Settings.myCPDScoreData.PointsRequired;

@@ -43,8 +43,9 @@ namespace VELVONIA.Views
         }
         #endregion
         /// <summary>
-        /// Set only when a tap closes a picker that is already open, so the Unfocused handler skips
-        /// updating the label for that close. Both pickers share this one flag.
+        /// Set only while a tap closes a picker that is already open, so the Unfocused handler skips
+        /// updating the label for that close; cleared as the picker opens again. Both pickers share
+        /// this one flag.
         /// </summary>
         private bool bUnfocusProgramatically;
         public ClaimYourPoints()
@@ -120,6 +121,7 @@ namespace VELVONIA.Views
             // changes above have been processed.
             Device.BeginInvokeOnMainThread(() =>
             {
+                bUnfocusProgramatically = false;
                 dtStartDate.Focus();
             });
         }
@@ -138,6 +140,7 @@ namespace VELVONIA.Views
                 dtEndDate.IsEnabled = true;
                 Device.BeginInvokeOnMainThread(() =>
                 {
+                    bUnfocusProgramatically = false;
                     dtEndDate.Focus();
                 });
             }
@@ -306,6 +309,12 @@ namespace VELVONIA.Views
                     await this.scrollerMain.ScrollToAsync(0, iHeightKeboardHeight, true);
                 }
             });
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<HelperClass>(this, "SetKeyboardHeight");
         }
     }
 }

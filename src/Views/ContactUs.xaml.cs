@@ -13,21 +13,21 @@ namespace VELVONIA.Views
         public static readonly BindableProperty IsBackBtnVisibleProperty =
         BindableProperty.Create(propertyName: "IsBackBtnVisible",
         returnType: typeof(bool),
-        declaringType: typeof(AboutApp),
+        declaringType: typeof(ContactUs),
         defaultValue: true,
         defaultBindingMode: BindingMode.OneWay);
 
         public static readonly BindableProperty TitleBarTextProperty =
        BindableProperty.Create(propertyName: "TitleBarText",
        returnType: typeof(string),
-       declaringType: typeof(AboutApp),
+       declaringType: typeof(ContactUs),
        defaultValue: "",
        defaultBindingMode: BindingMode.OneWay);
 
         public static readonly BindableProperty IsRoundLogoVisibleProperty =
       BindableProperty.Create(propertyName: "IsRoundLogoVisible",
       returnType: typeof(bool),
-      declaringType: typeof(AboutApp),
+      declaringType: typeof(ContactUs),
        defaultValue: true,
       defaultBindingMode: BindingMode.OneWay);
 
