@@ -58,8 +58,6 @@ namespace VELVONIA.Views
         {
             if (Application.Current.MainPage.Navigation.NavigationStack.Count >= 1)
             {
-                var x = Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault().GetType()
-                           .Name;
                 // Any value other than "0" counts as a notice showing, and that press does not
                 // navigate.
                 if (VELVONIA.Helpers.Settings.GetValuewithKey("isToastVisible") == "0")

@@ -69,9 +69,6 @@ namespace VELVONIA.Views
             var lastpage = App.Current.MainPage.Navigation.NavigationStack;
             if (lastpage.Count >= 1)
             {
-                var previus = lastpage.LastOrDefault();
-                var newname = previus.GetType().Name;
-
                 // Any value other than "0" counts as a notice showing, so that press is swallowed
                 // instead of navigating.
                 if (Helpers.Settings.GetValuewithKey("isToastVisible") == "0")

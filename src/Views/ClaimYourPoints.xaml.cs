@@ -61,7 +61,6 @@ namespace VELVONIA.Views
             this.TitleBarText = "Claim Your Points";
 
 
-            var year = DateTime.Now.Year;
             // Picker range runs from one year before the stored accredited date up to today. For
             // example, an accredited date of 6/30/2024 allows 6/30/2023 through today.
             var dtCurrentAccreditedDate = Convert.ToDateTime(Settings.GetValuewithKey("CurrentAccreditedDate"));
@@ -78,8 +77,7 @@ namespace VELVONIA.Views
         /// </summary>
         async void AttachImageTapped()
         {
-            String strVale = "";
-            strVale = await DisplayActionSheet("Select Mode", "Dismiss", null, "Attach Pic From Camera",
+            String strVale = await DisplayActionSheet("Select Mode", "Dismiss", null, "Attach Pic From Camera",
 "Attach Pic From Gallery", "Attach Document");
 
             // Picks the message by the button text. Dismiss, or closing the sheet, sends nothing.
@@ -277,7 +275,6 @@ namespace VELVONIA.Views
             var pageCount = Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Count;
             if (pageCount >= 1)
             {
-                var page = Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault().GetType().Name;
                 if (Helpers.Settings.GetValuewithKey("isToastVisible") == "0")
                 {
                     this.Navigation.PopAsync();
@@ -304,8 +301,7 @@ namespace VELVONIA.Views
             {
                 if (Device.OS == TargetPlatform.iOS)
                 {
-                    int iHeightKeboardHeight;
-                    iHeightKeboardHeight = Convert.ToInt32(Settings.KeyboardHeight);
+                    int iHeightKeboardHeight = Convert.ToInt32(Settings.KeyboardHeight);
                     await this.scrollerMain.ScrollToAsync(0, iHeightKeboardHeight, true);
                 }
             });

@@ -78,7 +78,6 @@ namespace VELVONIA.Views
         {
             if (Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Count >= 1)
             {
-                var temp = Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault().GetType().Name;
                 // Any flag value other than "0" is taken as a notice showing, and that press stays
                 // on the page.
                 if (Settings.GetValuewithKey("isToastVisible") == "0")

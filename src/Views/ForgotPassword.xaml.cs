@@ -74,8 +74,6 @@ namespace VELVONIA.Views
             int cnt = Application.Current.MainPage.Navigation.NavigationStack.Count();
             if (cnt >= 1)
             {
-                var activatePage = Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault().GetType().Name;
-
                 // Any stored value other than "0" counts as a notice on screen, and the press is
                 // consumed without navigating.
                 if (Settings.GetValuewithKey("isToastVisible") == "0")

@@ -125,8 +125,6 @@ namespace VELVONIA.Views
         {
             if (Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Count >= 1)
             {
-                var CurrentPage = Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault().GetType().Name;
-
                 // Any value other than "0" blocks the pop, so a press during that window only
                 // schedules the reset.
                 if (Helpers.Settings.GetValuewithKey("isToastVisible") == "0")

@@ -47,8 +47,6 @@ namespace VELVONIA.Views
 			if (Application.Current.MainPage.Navigation.NavigationStack.Count >= 1)
             {
 
-				var currentPageName = Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault().GetType().Name;
-                
                 // Any stored value other than "0" counts as a toast showing.
                 if (VELVONIA.Helpers.Settings.GetValuewithKey("isToastVisible") == "0")
                 {

@@ -56,7 +56,6 @@ namespace VELVONIA.Views
     {
       if (Application.Current.MainPage.Navigation.NavigationStack.Count >= 1)
       {
-        string str = Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault().GetType().Name;
         // While the notice flag is not "0", a press does not leave the page. The flag is reset to
         // "0" two seconds later, so a later press pops.
         if (Helpers.Settings.GetValuewithKey("isToastVisible") == "0")
