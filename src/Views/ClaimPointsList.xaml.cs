@@ -66,8 +66,8 @@ namespace VELVONIA.Views
 
         protected override bool OnBackButtonPressed()
         {
-            var lastpage = App.Current.MainPage.Navigation.NavigationStack;
-            if (lastpage.Count >= 1)
+            var navigationStack = App.Current.MainPage.Navigation.NavigationStack;
+            if (navigationStack.Count >= 1)
             {
                 // Any value other than "0" counts as a notice showing, so that press is swallowed
                 // instead of navigating.

@@ -192,8 +192,8 @@ namespace VELVONIA.Views
         {
             try
             {
-                var image = (Frame)sender;
-                image.IsVisible = false;
+                var frame = (Frame)sender;
+                frame.IsVisible = false;
                 dtStartDate.Date = DateTime.Now;
                 // Clearing the label marks the date as unset. The start picker's Unfocused handler
                 // checks the end label for exactly this.
@@ -208,8 +208,8 @@ namespace VELVONIA.Views
         {
             try
             {
-                var image = (Frame)sender;
-                image.IsVisible = false;
+                var frame = (Frame)sender;
+                frame.IsVisible = false;
                 dtEndDate.Date = DateTime.Now;
                 lblEndDate.Text = null;
             }
@@ -241,7 +241,7 @@ namespace VELVONIA.Views
             }
         }
 
-        async void txtDescription_Focused_2(object sender, FocusEventArgs e)
+        async void txtDescription_Focused(object sender, FocusEventArgs e)
         {
            
         }
