@@ -96,15 +96,13 @@ namespace VELVONIA.ViewModels
             try
             {
                 UpdateClaimPointsList();
-                IEnumerable<Plugin.Connectivity.Abstractions.ConnectionType> isWiFi = CrossConnectivity.Current.ConnectionTypes;
-                Plugin.Connectivity.Abstractions.ConnectionType wifi = Plugin.Connectivity.Abstractions.ConnectionType.WiFi;
 
                 bool isAvail = false;
                 // On Android without WiFi, a remote host is probed instead of trusting IsConnected
                 // alone.
                 if (Device.OS == TargetPlatform.Android)
                 {
-                    if (isWiFi.Contains(wifi))
+                    if (CrossConnectivity.Current.ConnectionTypes.Contains(Plugin.Connectivity.Abstractions.ConnectionType.WiFi))
                         isAvail = CrossConnectivity.Current.IsConnected;
 
                     else

@@ -848,14 +848,12 @@ namespace VELVONIA.ViewModels
 
                 PointModel.EventActivityName = ActivityName;
 
-                var x = CrossConnectivity.Current.ConnectionTypes;
-                var y = ConnectionType.WiFi;
                 bool result = false;
                 // On Android without WiFi, IsConnected alone is not used. Instead, a remote host
                 // on port 80 is probed with a 5000 ms timeout.
                 if (Device.OS == TargetPlatform.Android)
                 {
-                    if (x.Contains(y))
+                    if (CrossConnectivity.Current.ConnectionTypes.Contains(ConnectionType.WiFi))
                     {
                         result = CrossConnectivity.Current.IsConnected;
                     }

@@ -151,12 +151,10 @@ namespace VELVONIA.ViewModels
             try
             {
                 UpdateDashboard();
-                var types = CrossConnectivity.Current.ConnectionTypes;
-                var androidnetworkType = ConnectionType.WiFi;
                 bool isConn = false;
                 if (Device.OS == TargetPlatform.Android)
                 {
-                    if (types.Contains(androidnetworkType))
+                    if (CrossConnectivity.Current.ConnectionTypes.Contains(ConnectionType.WiFi))
                     {
                         isConn = CrossConnectivity.Current.IsConnected;
 

@@ -109,12 +109,10 @@ namespace VELVONIA.ViewModels
                     if (await _webApiCalls.EmailExist(new Member() { EmailAddress = EmailAddress }) != "notfound")
                     {
                         #region Check Network
-                        var types = CrossConnectivity.Current.ConnectionTypes;
-                        var androidnetworkType = Plugin.Connectivity.Abstractions.ConnectionType.WiFi;
                         bool isConn = false;
                         if (Device.OS == TargetPlatform.Android)
                         {
-                            if (types.Contains(androidnetworkType))
+                            if (CrossConnectivity.Current.ConnectionTypes.Contains(Plugin.Connectivity.Abstractions.ConnectionType.WiFi))
                             {
                                 isConn = CrossConnectivity.Current.IsConnected;
 

@@ -123,11 +123,9 @@ namespace VELVONIA.ViewModels
                     if (ValidateInputFields())
                     {
                         bool bNetConn = false;
-                        IEnumerable<Plugin.Connectivity.Abstractions.ConnectionType> connectionTypes = CrossConnectivity.Current.ConnectionTypes;
-                        Plugin.Connectivity.Abstractions.ConnectionType enumAny = Plugin.Connectivity.Abstractions.ConnectionType.WiFi;
                         if (Device.OS == TargetPlatform.Android)
                         {
-                            if(connectionTypes.Contains(enumAny))
+                            if(CrossConnectivity.Current.ConnectionTypes.Contains(Plugin.Connectivity.Abstractions.ConnectionType.WiFi))
                             {
                                 bNetConn = CrossConnectivity.Current.IsConnected;
                             }

@@ -199,11 +199,9 @@ namespace VELVONIA.ViewModels
 			try{
 
             bool bNetConn = false;
-            IEnumerable<Plugin.Connectivity.Abstractions.ConnectionType> connectionTypes = CrossConnectivity.Current.ConnectionTypes;
-            Plugin.Connectivity.Abstractions.ConnectionType enumAny = Plugin.Connectivity.Abstractions.ConnectionType.WiFi;
             if (Device.OS == TargetPlatform.Android)
             {
-                if(connectionTypes.Contains(enumAny))
+                if(CrossConnectivity.Current.ConnectionTypes.Contains(ConnectionType.WiFi))
                 {
                     bNetConn = CrossConnectivity.Current.IsConnected;
                 }
