@@ -248,8 +248,7 @@ namespace VELVONIA.ViewModels
         {
             try
             {
-                string Imageaction = "";
-                Imageaction = await _pageDialogService.DisplayActionSheetAsync("Select Mode", "Dismiss", null, "Attach Pic From Camera", "Attach Pic From Gallery", "Attach Document");
+                string Imageaction = await _pageDialogService.DisplayActionSheetAsync("Select Mode", "Dismiss", null, "Attach Pic From Camera", "Attach Pic From Gallery", "Attach Document");
                 if (Imageaction == "Attach Pic From Camera")
                 {
                     ActionSheetCamera();
@@ -412,8 +411,7 @@ namespace VELVONIA.ViewModels
                         byteImgArray = DependencyService.Get<GenericInterface>().ResizeImage(memoryImage.ToArray());
                     else
                         byteImgArray = memoryImage.ToArray();
-                    ImageSource src = null;
-                    src = ImageSource.FromStream(() => new MemoryStream(byteImgArray));
+                    ImageSource src = ImageSource.FromStream(() => new MemoryStream(byteImgArray));
                     DisplayImage(src, file, byteImgArray);
                     return;
                 }
@@ -430,8 +428,7 @@ namespace VELVONIA.ViewModels
                 else
                     byteImgArray = memoryImage.ToArray();
 
-                ImageSource imgsrc = null;
-                imgsrc = ImageSource.FromStream(() => new MemoryStream(byteImgArray));
+                ImageSource imgsrc = ImageSource.FromStream(() => new MemoryStream(byteImgArray));
                 DisplayImage(imgsrc, file, byteImgArray);
 
             }
@@ -471,8 +468,7 @@ namespace VELVONIA.ViewModels
                 {
                     byteImgArray = memoryImage.ToArray();
 
-                    ImageSource src = null;
-                    src = ImageSource.FromStream(() => new MemoryStream(byteImgArray));
+                    ImageSource src = ImageSource.FromStream(() => new MemoryStream(byteImgArray));
                     DisplayImage(src, file, memoryImage.ToArray());
                     return;
                 }
@@ -490,9 +486,8 @@ namespace VELVONIA.ViewModels
                 else
                     byteImgArray = imageArray;
 
-                ImageSource imgsrc2 = null;
-                imgsrc2 = ImageSource.FromStream(() => new MemoryStream(byteImgArray));
-                DisplayImage(imgsrc2, file, byteImgArray);
+                ImageSource imgsrc = ImageSource.FromStream(() => new MemoryStream(byteImgArray));
+                DisplayImage(imgsrc, file, byteImgArray);
             }
             catch (Exception ex)
             {
@@ -806,17 +801,16 @@ namespace VELVONIA.ViewModels
             try
             {
                 IsSaving = true;
-                string sysFormat = "";
                 // The device short-date pattern is sent along with the request, even though the
                 // dates below are written in a fixed month/day/year form.
-                sysFormat = CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
+                string sysFormat = CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
                 PointsRequest PointModel = new PointsRequest();
 
                 if (!string.IsNullOrEmpty(Settings.GetValuewithKey("MembershipID")))
                 {
                     PointModel.MembershipID = Convert.ToInt32(Settings.GetValuewithKey("MembershipID"));
                 }
-                PointModel.IIMSEventID = Convert.ToInt32(0);
+                PointModel.IIMSEventID = 0;
                 PointModel.ActivityID = ActivityID;
                 PointModel.ActivityName = ActivityName;
 
@@ -843,7 +837,7 @@ namespace VELVONIA.ViewModels
                 }
                 PointModel.Description = strDescription;
                 PointModel.Status = 1;
-                PointModel.EditedBy = Convert.ToInt32(1001);
+                PointModel.EditedBy = 1001;
                 PointModel.EditedOn = DateTime.Now;
 
                 PointModel.EventActivityName = ActivityName;
@@ -872,11 +866,10 @@ namespace VELVONIA.ViewModels
                     {
                         // The save is awaited before the yearly list is fetched, so the list holds
                         // the new request, and the success toast waits for the save result.
-                        Task<string> result1 = _webapicalls.SavePointRequestData(PointModel, bImageArray, bFileArray, strActualFileName, strActualImageName, sysFormat);
                         // The reply is expected as "OK,id,name". Anything whose first field is not
                         // "OK" counts as a failure. A short "OK" reply would throw and be caught
                         // below, which re-enables Send.
-                        string[] strMessage = (await result1).Split(',');
+                        string[] strMessage = (await _webapicalls.SavePointRequestData(PointModel, bImageArray, bFileArray, strActualFileName, strActualImageName, sysFormat)).Split(',');
                         Settings.MyActivityListData = await _webapicalls.GetMembersYearlyData(new Member() { MembershipID = Convert.ToInt32(Settings.GetValuewithKey("MembershipID")) });
                         if (strMessage[0] == "OK")
                         {

@@ -245,8 +245,7 @@ namespace VELVONIA.ViewModels
 
         private bool validateEmail()
         {
-            string strregex = null;
-            strregex = @"^([0-9a-zA-Z]([-\.\w]*[0-9a-zA-Z])*@([0-9a-zA-Z][-\w]*[0-9a-zA-Z]\.)+[a-zA-Z]{2,9})$";
+            string strregex = @"^([0-9a-zA-Z]([-\.\w]*[0-9a-zA-Z])*@([0-9a-zA-Z][-\w]*[0-9a-zA-Z]\.)+[a-zA-Z]{2,9})$";
             if (Regex.IsMatch(EmailAddress, strregex) == true)
             {
                     return false;

@@ -180,7 +180,6 @@ namespace VELVONIA.ViewModels
                             if (await _pageDialogService.DisplayAlertAsync("", strAlert, "Show", "Ignore"))
                             {
                                 string strappStoreVer = "";
-                                string strappCurrentAppVer = DependencyService.Get<GenericInterface>().AppVersion;
                                 string packageName = DependencyService.Get<GenericInterface>().GetPackageName();
                                 if (Device.OS == TargetPlatform.Android)
                                 {
@@ -252,7 +251,7 @@ namespace VELVONIA.ViewModels
                 VELVONIA.Models.MyVELVONIAScore MyVELVONIAScore_Resp = await _webApiCalls.GetMyScore(new VELVONIA.Models.Member() { MembershipID = Convert.ToInt32(Settings.GetValuewithKey("MembershipID")), AccreditedDate = Convert.ToDateTime(Settings.GetValuewithKey("CurrentAccreditedDate")) });
                 if (MyVELVONIAScore_Resp != null)
                 {
-                    Score = Convert.ToInt32(MyVELVONIAScore_Resp.MyPoints);
+                    Score = MyVELVONIAScore_Resp.MyPoints;
                     Settings.SetValuewithKey("MyVelvoniaScore", Convert.ToString(Score));
                 }
             }

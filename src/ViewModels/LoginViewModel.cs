@@ -160,7 +160,6 @@ namespace VELVONIA.ViewModels
                                     LoginBtnEnabled = true;
                                     string appURL="";
 
-                                        var sAVersion =(DependencyService.Get<GenericInterface>()).AppVersion;
                                         var sAppPackage =(DependencyService.Get<GenericInterface>()).GetPackageName();
                                         if (Device.OS == TargetPlatform.Android)
                                         {
