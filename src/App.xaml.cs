@@ -48,8 +48,7 @@ namespace VELVONIA
 
             // The web service address is set here from the installed package name. It must be set
             // before any service call reads strWebServiceUrl.
-            var ss = DependencyService.Get<GenericInterface>();
-            string strPackageName = ss.GetPackageName();
+            string strPackageName = DependencyService.Get<GenericInterface>().GetPackageName();
 
             if (Device.RuntimePlatform == Device.Android)
             {
@@ -79,11 +78,7 @@ namespace VELVONIA
             Container.RegisterTypeForNavigation<NavigationPage>();
 
             // WebApi Calls
-
-            #region New Code
-
             Container.RegisterType<IWebApiCalls, WebApiCalls>(new ContainerControlledLifetimeManager());
-            #endregion
             Container.RegisterTypeForNavigation<Views.Login, LoginViewModel>();
             Container.RegisterTypeForNavigation<Views.ClaimPointsList, ClaimPointsListViewModel>();
             Container.RegisterTypeForNavigation<Views.Dashboard, DashboardViewModel>();

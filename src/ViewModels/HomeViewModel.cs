@@ -147,13 +147,11 @@ namespace VELVONIA.ViewModels
 
                             if (Score >= 10)
                             {
-                                {
-                                    PointsRequired = Settings.myCPDScoreData.PointsRequired;
-                                    PointsRequiredColor = Color.FromHex("#3f7489");
-                                    RequiredColorOnScore = Color.FromHex("#3f7489");
-                                    PointsStatusColor = Color.FromHex("#FFFFFF");
-                                    PointsStatusText = Settings.myCPDScoreData.CongratulationsText.Replace("<br/>", "\n");
-                                }
+                                PointsRequired = Settings.myCPDScoreData.PointsRequired;
+                                PointsRequiredColor = Color.FromHex("#3f7489");
+                                RequiredColorOnScore = Color.FromHex("#3f7489");
+                                PointsStatusColor = Color.FromHex("#FFFFFF");
+                                PointsStatusText = Settings.myCPDScoreData.CongratulationsText.Replace("<br/>", "\n");
                             }
                             else
                             {
