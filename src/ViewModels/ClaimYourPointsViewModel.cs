@@ -300,30 +300,30 @@ namespace VELVONIA.ViewModels
 
             }
         }
-        public void ActionSheetCamera()
+        /// <summary>
+        /// Drops the previous image bytes, file and document before a new attachment is chosen, so a
+        /// cancelled choice leaves nothing to send and a photo replaces an earlier document.
+        /// </summary>
+        private void DropAttachment()
         {
-            // The previous image bytes, file and document are dropped before capturing, so a
-            // cancelled capture leaves nothing to send and a photo replaces an earlier document.
             byteImgArray = null;
             file = null;
             bFileArray = null;
             strActualFileName = "";
+        }
+        public void ActionSheetCamera()
+        {
+            DropAttachment();
             CaptureCameraImage();
         }
         public void ActionSheetGallery()
         {
-            byteImgArray = null;
-            file = null;
-            bFileArray = null;
-            strActualFileName = "";
+            DropAttachment();
             GetGalleryImage();
         }
         public async void ActionSheetDocument()
         {
-            byteImgArray = null;
-            file = null;
-            bFileArray = null;
-            strActualFileName = "";
+            DropAttachment();
             RefreshImage();
             // Android picks the PDF through loadpdf. Elsewhere the file arrives through the
             // GetFileOnDownload event, which is subscribed after ImportFile returns.
