@@ -10,19 +10,19 @@ namespace VELVONIA.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ClaimPointsList : ContentPage, IDestructible
     {
-        public static readonly BindableProperty IsBackBtnVisibleProperty = BindableProperty.Create("IsBackBtnVisible", typeof(bool), typeof(Login), true, defaultBindingMode: BindingMode.TwoWay);
+        public static readonly BindableProperty IsBackBtnVisibleProperty = BindableProperty.Create("IsBackBtnVisible", typeof(bool), typeof(ClaimPointsList), true, defaultBindingMode: BindingMode.TwoWay);
         public bool IsBackBtnVisible
         {
             get { return (bool)GetValue(IsBackBtnVisibleProperty); }
             set { SetValue(IsBackBtnVisibleProperty, value); }
         }
-        public static readonly BindableProperty TitleBarTextProperty = BindableProperty.Create("TitleBarText", typeof(string), typeof(Login), string.Empty, defaultBindingMode: BindingMode.TwoWay);
+        public static readonly BindableProperty TitleBarTextProperty = BindableProperty.Create("TitleBarText", typeof(string), typeof(ClaimPointsList), string.Empty, defaultBindingMode: BindingMode.TwoWay);
         public string TitleBarText
         {
             get { return (string)GetValue(TitleBarTextProperty); }
             set { SetValue(TitleBarTextProperty, value); }
         }
-        public static readonly BindableProperty IsRoundLogoVisibleProperty = BindableProperty.Create("IsRoundLogoVisible", typeof(bool), typeof(Login), true, defaultBindingMode: BindingMode.TwoWay);
+        public static readonly BindableProperty IsRoundLogoVisibleProperty = BindableProperty.Create("IsRoundLogoVisible", typeof(bool), typeof(ClaimPointsList), true, defaultBindingMode: BindingMode.TwoWay);
         public bool IsRoundLogoVisible
         {
             get { return (bool)GetValue(IsRoundLogoVisibleProperty); }
